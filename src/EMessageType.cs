@@ -1,0 +1,7 @@
+namespace TelriTra
+{
+	enum eMessageType
+	{
+		Screenshot = 1
+	}
+}

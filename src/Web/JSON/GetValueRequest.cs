@@ -1,0 +1,22 @@
+using System.Windows;
+using System.Windows.Automation.Provider;
+using Newtonsoft.Json;
+
+namespace TelriTra.Web.JSON
+{
+	[JsonObject]
+	public class GetValueRequest : UiAutomationRequestBase
+	{
+		protected override bool canExecuteOnElement( FrameworkElement e )
+		{
+			return ValueProviders.isSupported( e );
+		}
+
+		protected override ActionResponse Execute( FrameworkElement elt )
+		{
+			IValueProvider vp = ValueProviders.create( elt );
+
+			return GetValueResponse.withValue( vp.Value );
+		}
+	}
+}
