@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Runtime.Serialization.Json;
 using System.Threading.Tasks;
+using Windows.Networking.Sockets;
 
 namespace TelriTra.Web
 {
@@ -18,6 +19,52 @@ namespace TelriTra.Web
 	interface iRawWebHandler
 	{
 		Task serveRequest( HttpRequest request, Stream response );
+	}
+
+	/// <summary>
+	/// Serves HTTP on a constant port and hands each request, with the connection's output
+	/// stream, to the handler.
+	/// </summary>
+	class HttpListener : SocketServer
+	{
+		public const ushort port = 8088;
+
+		public HttpListener( iRawWebHandler handler )
+			: base( port )
+		{
+			m_handler = handler;
+		}
+
+		/// <summary>
+		/// One request a connection: the request line, the headers, then a body of Content-Length
+		/// bytes. The socket is closed once the handler has answered.
+		/// </summary>
+		protected override async Task ServeConnection( StreamSocket socket )
+		{
+			using ( HttpStreamReader reader = new HttpStreamReader( socket ) )
+			using ( Stream response = socket.OutputStream.AsStreamForWrite() )
+			{
+				// For example "POST /json/click HTTP/1.1".
+				string[] requestLine = ( await reader.ReadLineAsync() ).Split( ' ' );
+				HttpRequest request = new HttpRequest();
+				request.method = (eRequestMethod)Enum.Parse( typeof( eRequestMethod ), requestLine[ 0 ] );
+				request.requestUri = requestLine[ 1 ];
+
+				int contentLength = 0;
+				string header;
+				while ( ( header = await reader.ReadLineAsync() ).Length > 0 )
+				{
+					int colon = header.IndexOf( ':' );
+					if ( colon > 0 && header.Substring( 0, colon ).Trim().Equals( "Content-Length", StringComparison.OrdinalIgnoreCase ) )
+						contentLength = int.Parse( header.Substring( colon + 1 ) );
+				}
+				request.body = await reader.readBytesAsync( contentLength );
+
+				await m_handler.serveRequest( request, response );
+			}
+		}
+
+		readonly iRawWebHandler m_handler;
 	}
 
 	class WebApplication : iRawWebHandler, IDisposable

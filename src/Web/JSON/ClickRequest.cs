@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using Microsoft.Xna.Framework;
 using System.Linq;
 using Newtonsoft.Json;
 

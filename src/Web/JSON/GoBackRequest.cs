@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.Phone.Controls;
-using Microsoft.Xna.Framework;
 using Newtonsoft.Json;
 
 namespace TelriTra.Web.JSON
