@@ -26,7 +26,12 @@ namespace TelriTra.VisualTree
 
 			if (null != (object)extraCheck)
 				if (!extraCheck(obj))
+				{
+					// A rejected element still resets the matcher: no element name is null, so its
+					// attributes can't match.
+					matchStartElement(null);
 					return false;
+				}
 			return matchStartElement(name);
 		}
 		bool iVisualTreeSink.onRootAttributes()
