@@ -175,9 +175,8 @@ namespace TelriTra.VisualTree
 
 			// Grid
 			DependencyObject parentObject = VisualTreeHelper.GetParent(obj);
-			// This matches a parent whose type is Grid or a base class of Grid, not a subclass of
-			// Grid.
-			if (null != parentObject && obj is FrameworkElement && parentObject.GetType().IsAssignableFrom(typeof(Grid)))
+			// This matches a parent whose type is Grid or a subclass of Grid.
+			if (null != parentObject && obj is FrameworkElement && typeof(Grid).IsAssignableFrom(parentObject.GetType()))
 			{
 				FrameworkElement element = obj as FrameworkElement;
 

@@ -74,10 +74,11 @@ namespace TelriTra.VisualTree
 		static readonly xmlc[] s_xmlSpecialChars = new xmlc[]
 			{
 				new xmlc() { c="\"", s="&quot;"},
-				new xmlc() { c="&", s="&amp;"},
 				new xmlc() { c="'", s="&apos;"},
 				new xmlc() { c="<", s="&lt;"},
-				new xmlc() { c=">", s="&gt;"},}
+				new xmlc() { c=">", s="&gt;"},
+				// Last, so that an entity which decoding "&amp;" uncovers is not decoded again.
+				new xmlc() { c="&", s="&amp;"},}
 					;
 		static string decodeXmlCharacters(this string str)
 		{

@@ -89,7 +89,8 @@ namespace TelriTra.Web
             }
             else
             {
-                await http200(response, stm, contentType, false);
+                using (stm)
+                    await http200(response, stm, contentType, false);
             }
         }
 
