@@ -47,24 +47,24 @@ namespace TelriTra.VisualTree
 
 				// Only fields declared on this type are listed here, and base types are added by
 				// recursion, so each type's list stays small and can be shared.
-				System.Reflection.FieldInfo[] pNameList = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
-				foreach (System.Reflection.FieldInfo pI in pNameList)
+				System.Reflection.FieldInfo[] fields = type.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static);
+				foreach (System.Reflection.FieldInfo field in fields)
 				{
-					if (pI.FieldType == typeof(DependencyProperty))
+					if (field.FieldType == typeof(DependencyProperty))
 					{
 						try
 						{
 							list.Add(new DependencyPropertyInfo
 							{
-								Name = pI.Name,
-								Property = (DependencyProperty)pI.GetValue(null)
+								Name = field.Name,
+								Property = (DependencyProperty)field.GetValue(null)
 							});
 						}
 						catch (Exception exception)
 						{
 							// A field that fails to read is logged and skipped, and the rest of
 							// the type is still cached.
-							Logger.logWarning(exception, "Error adding the dependency property {0} of the type {1}", pI.Name, type.FullName);
+							Logger.logWarning(exception, "Error adding the dependency property {0} of the type {1}", field.Name, type.FullName);
 						}
 					}
 				}
@@ -190,11 +190,11 @@ namespace TelriTra.VisualTree
 
 			if (!visiblePropertyWasSet && obj is UIElement)
 			{
-				UIElement uiELement = obj as UIElement;
+				UIElement uiElement = obj as UIElement;
 
 				// A collapsed element with no local Visibility still gets it written, because a
 				// collapsed subtree would otherwise look visible.
-				if (uiELement.Visibility == Visibility.Collapsed)
+				if (uiElement.Visibility == Visibility.Collapsed)
 					if (writer.onAttributeString(null, "Visibility", "Collapsed")) return true;
 			}
 

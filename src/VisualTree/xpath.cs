@@ -6,12 +6,12 @@ namespace TelriTra.VisualTree
 {
 	static class xpath
 	{
-		const RegexOptions optionz = RegexOptions.CultureInvariant | RegexOptions.Compiled | RegexOptions.Singleline;
+		const RegexOptions regexOptions = RegexOptions.CultureInvariant | RegexOptions.Compiled | RegexOptions.Singleline;
 
-		static Regex s_reJustElement = new Regex(@"^([\w:]+)$", optionz);
-		static Regex s_reElementWithAttribute = new Regex(@"^([\w:]+)\[@([\w:]+)=(.+)\]$", optionz);
-		static Regex s_reElementWithCounter = new Regex(@"^([\w:]+)\[([0-9]+)\]$", optionz);
-		static Regex s_reElementWithAttributeAndCounter = new Regex(@"^([\w:]+)\[@([\w:]+)=(.+)\]\[([0-9]+)\]$", optionz);
+		static Regex s_reJustElement = new Regex(@"^([\w:]+)$", regexOptions);
+		static Regex s_reElementWithAttribute = new Regex(@"^([\w:]+)\[@([\w:]+)=(.+)\]$", regexOptions);
+		static Regex s_reElementWithCounter = new Regex(@"^([\w:]+)\[([0-9]+)\]$", regexOptions);
+		static Regex s_reElementWithAttributeAndCounter = new Regex(@"^([\w:]+)\[@([\w:]+)=(.+)\]\[([0-9]+)\]$", regexOptions);
 
 		/// <summary>
 		/// Returns null when the query fits none of the forms. The attribute-and-counter form is
@@ -66,19 +66,19 @@ namespace TelriTra.VisualTree
 			return c == str[0] && c == str[str.Length-1];
 		}
 
-		class xmlc
+		class xmlSpecialChar
 		{
-			public string c;
-			public string s;
+			public string character;
+			public string entity;
 		}
-		static readonly xmlc[] s_xmlSpecialChars = new xmlc[]
+		static readonly xmlSpecialChar[] s_xmlSpecialChars = new xmlSpecialChar[]
 			{
-				new xmlc() { c="\"", s="&quot;"},
-				new xmlc() { c="'", s="&apos;"},
-				new xmlc() { c="<", s="&lt;"},
-				new xmlc() { c=">", s="&gt;"},
+				new xmlSpecialChar() { character="\"", entity="&quot;"},
+				new xmlSpecialChar() { character="'", entity="&apos;"},
+				new xmlSpecialChar() { character="<", entity="&lt;"},
+				new xmlSpecialChar() { character=">", entity="&gt;"},
 				// Last, so that an entity which decoding "&amp;" uncovers is not decoded again.
-				new xmlc() { c="&", s="&amp;"},}
+				new xmlSpecialChar() { character="&", entity="&amp;"},}
 					;
 		static string decodeXmlCharacters(this string str)
 		{
@@ -86,7 +86,7 @@ namespace TelriTra.VisualTree
 			if (-1 == str.IndexOf('&'))
 				return str;
 			foreach (var x in s_xmlSpecialChars)
-				str = str.Replace(x.s, x.c);
+				str = str.Replace(x.entity, x.character);
 			return str;
 		}
 

@@ -130,7 +130,7 @@ namespace TelriTra.Web
 			// Returns null rather than an empty array when cb is zero or negative.
 			if (cb <= 0) return null;
 
-			byte[] buff = new byte[ cb ];
+			byte[] result = new byte[ cb ];
 			int ndx = 0;
 
 			// Read from buffer
@@ -141,14 +141,14 @@ namespace TelriTra.Web
 				// on the next pass.
 				cbCopy = Math.Min(cbCopy, this.buff.Length - this.ptrFirst);
 
-				System.Buffer.BlockCopy(this.buff, this.ptrFirst, buff, ndx, cbCopy);
+				System.Buffer.BlockCopy(this.buff, this.ptrFirst, result, ndx, cbCopy);
 
 				this.cbLength -= cbCopy;
 				this.ptrFirst = this.wrapPointer(this.ptrFirst + cbCopy);
 				ndx += cbCopy;
 				cb -= cbCopy;
 				if (cb < 0) throw new Exception();
-				if (0 == cb) return buff;
+				if (0 == cb) return result;
 			}
 
 			// Read from stream if required
@@ -156,14 +156,14 @@ namespace TelriTra.Web
 			{
 				// Bytes left over after the buffer is drained go straight into the result array,
 				// bypassing the ring buffer.
-				int cbRead = await m_stream.ReadAsync(buff, ndx, cb);
+				int cbRead = await m_stream.ReadAsync(result, ndx, cb);
 				if (cbRead <= 0) throw new EndOfStreamException();
 
 				ndx += cbRead;
 				cb -= cbRead;
 			}
 
-			return buff;
+			return result;
 		}
 	}
 }

@@ -37,8 +37,8 @@ namespace TelriTra.Web.JSON
 			sip.Select();
 
 			// then - set it on the list picker
-			var racine = Global.findRootVisual();
-			var frame = racine as Microsoft.Phone.Controls.PhoneApplicationFrame;
+			var root = Global.findRootVisual();
+			var frame = root as Microsoft.Phone.Controls.PhoneApplicationFrame;
 			if (null == frame)
 				return;
 			var page = frame.Content;

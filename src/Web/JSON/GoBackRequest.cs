@@ -10,7 +10,7 @@ namespace TelriTra.Web.JSON
 	[JsonObject]
 	public class GoBackRequest : RequestBase
 	{
-		#region iRpcMethodHandler
+		#region RequestBase Members
 
 		public override ActionResponse Execute()
 		{
