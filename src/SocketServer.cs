@@ -94,9 +94,8 @@ namespace TelriTra {
 				// Host names without IP information are skipped, as are names whose display text
 				// does not parse as an address.
 				if (hostName.IPInformation == null) { continue; }
-				string displayname = hostName.DisplayName;
 				IPAddress addr;
-				if (!IPAddress.TryParse(displayname, out addr)) { continue; }
+				if (!IPAddress.TryParse(hostName.DisplayName, out addr)) { continue; }
 				yield return addr;
 			}
 			yield break;

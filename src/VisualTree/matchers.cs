@@ -24,7 +24,7 @@ namespace TelriTra.VisualTree
 			// one that was rejected.
 			currentObject = obj;
 
-			if (null != (object)extraCheck)
+			if (null != extraCheck)
 				if (!extraCheck(obj))
 				{
 					// A rejected element still resets the matcher: no element name is null, so its

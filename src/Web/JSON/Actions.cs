@@ -118,7 +118,7 @@ namespace TelriTra.Web.JSON
 			if (null == cur)
 				cur = string.Empty;
 			// The capacity covers the combined length. Backspaces only shrink the text.
-			var sb = new System.Text.StringBuilder((cur.Length + value.Length));
+			var sb = new System.Text.StringBuilder(cur.Length + value.Length);
 			sb.Append(cur);
 			sb.Append(value);
 
